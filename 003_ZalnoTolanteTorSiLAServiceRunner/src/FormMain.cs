@@ -464,6 +464,9 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
                                                                                               )}
                                                                                          }));
 
+            // the grid's Type column offers the registered types
+            ColumnType.Items.AddRange(_availableServiceTypeList.Keys.ToArray());
+
             // fill _configurationItemList
             _configurationItemList = new List<ConfigurationItem>
                                          {
@@ -833,8 +836,8 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
             // branches of the conditional yield the state's enum name.
             Invoke(new MethodInvoker(() =>
                                          {
-                                             lblDeviceState.Text = args.NewState == SiLADevice.DeviceState.Busy
-                                                                       ? SiLADevice.DeviceState.Busy.ToString()
+                                             lblDeviceState.Text = args.NewState == EState.busy
+                                                                       ? EState.busy.ToString()
                                                                        : args.NewState.ToString();
                                          }));
         }
@@ -848,8 +851,8 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
 
             switch (args.State)
             {
-                case SiLADevice.CommandState.Processed:
-                case SiLADevice.CommandState.Failed:
+                case SiLADevice.CommandState.finished:
+                case SiLADevice.CommandState.ignored:
                     // The processed count is captured now. The active count inside the later
                     // lambdas is read only when the UI thread runs them.
                     int processed = device.CurrentCounter.CommandsProcessed;
@@ -878,19 +881,19 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
                     }
                     break;
 
-                case SiLADevice.CommandState.Received:
+                case SiLADevice.CommandState.processing:
                     Invoke(new MethodInvoker(() =>
                         lblActive.Text = device.CurrentCounter.CommandsProcessing.ToString(CultureInfo.InvariantCulture)));
 
                     // While at least one command is processing, the active label is green. The
-                    // Processed and Failed branch returns it to transparent once the count drops
+                    // finished and ignored branch returns it to transparent once the count drops
                     // to 0.
                     if (device.CurrentCounter.CommandsProcessing > 0)
                         Invoke(new MethodInvoker(() => lblActive.BackColor = Color.LightGreen));
                     break;
 
                 default:
-                    // SiLADevice.CommandState.Accepted or CancelReceived or Cancelled: nothing to do
+                    // SiLADevice.CommandState.undefined or received: nothing to do
                     break;
             }
         }
@@ -959,6 +962,7 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
                 // requires a single-instance service, which CloseAll relies on when it reads
                 // SingletonInstance.
                 host.Description.Behaviors.Add(smb);
+                host.UnknownMessageReceived += OnHostUnknownMessageReceived;
 
                 // get the SiLA interface version
                 SiLADeviceIdentification identification;

@@ -147,7 +147,7 @@ namespace RalreLio
             _logger = loggerFunction;
             Configuration = new Configuration();
             TargetShakeSpeed = Configuration.DefaultShakeSpeed;
-            _serialPort.Options.AppendToSend = Options.AppendType.ATTS_CR_LF;
+            _serialPort.Options.AppendToSend = Options.AppendType.AppendCRLF;
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace RalreLio
             // Open COM port.
             _portParameters.PortName = Configuration.PortName;
             _serialPort.Params = _portParameters;
-            if (_serialPort.Open() != ComPortError.CPE_None)
+            if (_serialPort.Open() != ComPortError.NoError)
             {
                 return SetError(methodName, requestId, DeviceReturnValue.Error.ComPortOpenError);
             }
@@ -606,7 +606,7 @@ namespace RalreLio
             lock (LockPort)
             {
                 _serialPort.Clear();
-                if (_serialPort.Send(command) != ComPortError.CPE_None)
+                if (_serialPort.Send(command) != ComPortError.NoError)
                 {
                     return SetError("SendCommand", requestId, DeviceReturnValue.Error.ComPortSendError);
                 }
@@ -622,7 +622,7 @@ namespace RalreLio
 
                 try
                 {
-                    if (_serialPort.Read_EZ('\n', timeout) != ComPortError.CPE_None)
+                    if (_serialPort.Read_EZ('\n', timeout) != ComPortError.NoError)
                     {
                         return SetError("SendCommand", requestId, DeviceReturnValue.Error.ReadTimeout);
                     }

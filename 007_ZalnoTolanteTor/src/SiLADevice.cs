@@ -1,9 +1,77 @@
+/*
+ * Declares the service contract an event receiver implements to get data, error, response and
+ * status events from a device. It also declares the device states and command sub-states that are
+ * exchanged with it as data contracts.
+ */
 using System;
 using System.Collections.Generic;
+using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Text;
 using System.Threading;
 using System.Xml;
+using System.ServiceModel.Description;
+using System.Runtime.Serialization;
+using ZalnoTo.lanteTor.TypeManager;
+using WcfWebserviceClient;
+
+namespace ZalnoTo.lanteTor
+{
+    [ServiceContract(Namespace = "http://sila-standard.org")]
+    public interface ISiLAEventReceiver
+    {
+
+        [OperationContract(Action = "http://sila-standard.org/DataEvent")]
+        SiLAReturnValue DataEvent(int requestId, string dataValue);
+
+        /// <summary>
+        /// The receiver may change continuationTask, and the changed value travels back to the
+        /// device with the reply.
+        /// </summary>
+        [OperationContract(Action = "http://sila-standard.org/ErrorEvent")]
+        SiLAReturnValue ErrorEvent(int requestId, SiLAReturnValue returnValue, ref string continuationTask);
+
+        [OperationContract(Action = "http://sila-standard.org/ResponseEvent")]
+        SiLAReturnValue ResponseEvent(int requestId, SiLAReturnValue returnValue, string responseData);
+
+        [OperationContract(Action = "http://sila-standard.org/StatusEvent")]
+        SiLAReturnValue StatusEvent(string deviceId, SiLAReturnValue returnValue, string eventDescription);
+
+
+    }
+
+    /// <summary>
+    /// CommandQueue.Trigger switches the device between idle and busy only outside paused,
+    /// errorHandling and resetting.
+    /// </summary>
+    [DataContract(Name = "State", Namespace = "http://sila-standard.org")]
+    public enum EState
+    {
+        [EnumMember] startup = 0,
+        [EnumMember] standby = 1,
+        [EnumMember] initializing = 2,
+        [EnumMember] idle = 3,
+        [EnumMember] busy = 4,
+        [EnumMember] paused = 5,
+        [EnumMember] errorHandling = 6,
+        [EnumMember] inError = 7,
+        [EnumMember] resetting = 8
+    }
+    /// <summary>
+    /// CommandQueue.RunCommand sets processing, and RemoveByRequestId checks pauseRequested to
+    /// decide whether the device pauses.
+    /// </summary>
+    [DataContract(Name = "SubState", Namespace = "http://sila-standard.org")]
+    public enum ESubState
+    {
+        [EnumMember] None = 0,
+        [EnumMember] asynchPaused = 1,
+        [EnumMember] dataWaiting = 2,
+        [EnumMember] pauseRequested = 3,
+        [EnumMember] processing = 4,
+        [EnumMember] responseWaiting = 5
+    };
+ }
 
 namespace ZalnoTo.lanteTor
 {
@@ -636,23 +704,23 @@ namespace ZalnoTo.lanteTor
 			switch (state)
 			{
 				case EState.startup:
-					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.Startup;
+					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.startup;
 				case EState.standby:
-					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.Standby;
+					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.standby;
 				case EState.initializing:
-					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.Initializing;
+					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.initializing;
 				case EState.idle:
-					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.Idle;
+					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.idle;
 				case EState.busy:
-					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.Busy;
+					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.busy;
 				case EState.paused:
-					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.Paused;
+					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.paused;
 				case EState.errorHandling:
-					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.ErrorHandling;
+					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.errorHandling;
 				case EState.inError:
-					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.InError;
+					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.inError;
 				case EState.resetting:
-					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.Resetting;
+					return ZalnoTo.SiLA.InterfaceVersion1_3.Status.resetting;
 				default:
 					throw new ApplicationException("unknown device state: " + state);
 			}

@@ -12,7 +12,6 @@ using System.Reflection;
 using System.Globalization;
 using System.Text;
 using ZalnoTo.SiLA;
-using ZalnoTo.Taf.Config;
 
 namespace ZalnoTo.lanteTor
 {
