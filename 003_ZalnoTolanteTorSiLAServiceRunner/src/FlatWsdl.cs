@@ -1,6 +1,7 @@
 /*
  * Endpoint behaviour that puts the exported schemas inline into the WSDL documents instead of
- * importing them from separate ?xsd= addresses.
+ * importing them from separate ?xsd= addresses. Mono's WSDL exporter calls the export extensions
+ * of the contract's behaviours only, so the behaviour also adds itself to its endpoint's contract.
  */
 using System.Collections.Generic;
 using System.ServiceModel.Channels;
@@ -11,7 +12,7 @@ using WsdlDescription = System.Web.Services.Description.ServiceDescription;
 
 namespace ZalnoTo.lanteTor.SiLAServiceRunner
 {
-    public class FlatWsdl : IWsdlExportExtension, IEndpointBehavior
+    public class FlatWsdl : IWsdlExportExtension, IEndpointBehavior, IContractBehavior
     {
         public void ExportContract(WsdlExporter exporter, WsdlContractConversionContext context)
         {
@@ -61,9 +62,27 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
 
         public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
         {
+            if (!endpoint.Contract.Behaviors.Contains(typeof(FlatWsdl)))
+                endpoint.Contract.Behaviors.Add(this);
         }
 
         public void Validate(ServiceEndpoint endpoint)
+        {
+        }
+
+        public void AddBindingParameters(ContractDescription contractDescription, ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
+        {
+        }
+
+        public void ApplyClientBehavior(ContractDescription contractDescription, ServiceEndpoint endpoint, ClientRuntime clientRuntime)
+        {
+        }
+
+        public void ApplyDispatchBehavior(ContractDescription contractDescription, ServiceEndpoint endpoint, DispatchRuntime dispatchRuntime)
+        {
+        }
+
+        public void Validate(ContractDescription contractDescription, ServiceEndpoint endpoint)
         {
         }
     }
