@@ -39,13 +39,18 @@ namespace ZalnoTo.Tests
         /// </summary>
         public ReceivedEvent Initialize(string portName, int speed)
         {
-            Reset(Client, Events, NextId(), false);
+            return Initialize(Client, portName, speed);
+        }
+
+        public ReceivedEvent Initialize(ISiLAServiceRalreLio client, string portName, int speed)
+        {
+            Reset(client, Events, NextId(), false);
             string config = "<ParameterSet>" +
                             "<Parameter parameterType=\"String\" name=\"PortName\"><String>" + portName + "</String></Parameter>" +
                             "<Parameter parameterType=\"Int32\" name=\"DefaultShakeSpeed\"><Int32>" + speed + "</Int32></Parameter>" +
                             "</ParameterSet>";
-            Assert.Equal(Finished, Run(id => Client.SetConfiguration(id, null, 0, null, config)).ReturnValue.returnCode);
-            return Run(id => Client.Initialize(id, null));
+            Assert.Equal(Finished, Run(id => client.SetConfiguration(id, null, 0, null, config)).ReturnValue.returnCode);
+            return Run(id => client.Initialize(id, null));
         }
 
         /// <summary>
@@ -101,6 +106,13 @@ namespace ZalnoTo.Tests
             Assert.Equal(Finished, _fixture.Run(id => _fixture.Client.StartTemperatureControl(id, null, 60, false)).ReturnValue.returnCode);
             Assert.NotEqual("60", _fixture.Shaker.Answer("getTempActual"));
             Assert.Equal(Finished, _fixture.Run(id => _fixture.Client.StopTemperatureControl(id, null)).ReturnValue.returnCode);
+        }
+
+        [Fact]
+        public void AServiceCreatedAfterAnotherDrivesTheSameShaker()
+        {
+            var second = new SiLAServiceRalreLio(0, 1);
+            Assert.Equal(Finished, _fixture.Initialize(second, _fixture.Shaker.PortName, 500).ReturnValue.returnCode);
         }
 
         [Fact]

@@ -21,20 +21,23 @@ namespace ZalnoTo.lanteTor
         private const string ParamWaitForCompletion = "waitForCompletion";
         private const string ParamLockElm = "lockElm";
 
-        private readonly Device _shaker;
+        /// <summary>
+        /// The shaker driver allows one instance in a process, so the services created one after
+        /// the other (Create, Dispose, Create) share it.
+        /// </summary>
+        private static readonly Device Shaker = new Device(LogShaker);
 
         public SiLAServiceRalreLio(int commandQueueLength, int parallelCommands)
             : base(commandQueueLength, parallelCommands)
         {
             GetDevice.DeviceIdentification.SiLADeviceClass = (int)SiLADeviceClass.Id.Shaker;
-            _shaker = new Device(LogShaker);
 
             var configuration = new Configuration();
             GetDevice.CurrentConfiguration.Add(ParamPortName, new SiLADevice.Parameter("String", configuration.PortName));
             GetDevice.CurrentConfiguration.Add(ParamDefaultShakeSpeed, new SiLADevice.Parameter("Int32", configuration.DefaultShakeSpeed));
         }
 
-        private void LogShaker(string deviceId, string headMessage, string methodName, int requestId, string entry)
+        private static void LogShaker(string deviceId, string headMessage, string methodName, int requestId, string entry)
         {
             EQLog.Write(deviceId, headMessage, methodName, "request-id:\t" + requestId, entry);
         }
@@ -43,9 +46,9 @@ namespace ZalnoTo.lanteTor
 
         public override TimeSpan ResetAsynch(CommandQueue.Command cmd)
         {
-            _shaker.DeviceId = GetDevice.DeviceId;
+            Shaker.DeviceId = GetDevice.DeviceId;
             if (!GetDevice.SimulationMode)
-                _shaker.Reset(cmd.RequestId);
+                Shaker.Reset(cmd.RequestId);
             return base.ResetAsynch(cmd);
         }
 
@@ -55,12 +58,12 @@ namespace ZalnoTo.lanteTor
                 return base.InitializeAsynch(cmd);
 
             GetDevice.State = EState.initializing;
-            _shaker.Configuration = new Configuration
+            Shaker.Configuration = new Configuration
                 {
                     PortName = (string)GetDevice.CurrentConfiguration[ParamPortName].ParameterValue,
                     DefaultShakeSpeed = (int)GetDevice.CurrentConfiguration[ParamDefaultShakeSpeed].ParameterValue
                 };
-            DeviceReturnValue result = _shaker.Initialize(cmd.RequestId);
+            DeviceReturnValue result = Shaker.Initialize(cmd.RequestId);
             if (!result.HasError)
                 GetDevice.State = EState.idle;
             return Finish(cmd, result);
@@ -69,7 +72,7 @@ namespace ZalnoTo.lanteTor
         protected override TimeSpan AbortAsynch(CommandQueue.Command cmd)
         {
             if (!GetDevice.SimulationMode)
-                _shaker.Stop(cmd.RequestId);
+                Shaker.Stop(cmd.RequestId);
             return base.AbortAsynch(cmd);
         }
 
@@ -103,7 +106,7 @@ namespace ZalnoTo.lanteTor
         {
             if (GetDevice.SimulationMode)
                 return CommonAsych(cmd);
-            return Finish(cmd, _shaker.Shake(cmd.RequestId, (TimeSpan)cmd.Parameters[ParamShakeDuration]));
+            return Finish(cmd, Shaker.Shake(cmd.RequestId, (TimeSpan)cmd.Parameters[ParamShakeDuration]));
         }
 
         public SiLAReturnValue StartTemperatureControl(int requestId, string lockId, double temperature, bool waitForCompletion)
@@ -118,12 +121,12 @@ namespace ZalnoTo.lanteTor
                 return CommonAsych(cmd);
 
             var temperature = (double)cmd.Parameters[ParamTemperature];
-            DeviceReturnValue result = _shaker.StartTemperatureControl(cmd.RequestId, temperature);
+            DeviceReturnValue result = Shaker.StartTemperatureControl(cmd.RequestId, temperature);
 
             // the response event waits until the target temperature (to a tenth of a degree) is reached
             if (!result.HasError && (bool)cmd.Parameters[ParamWaitForCompletion])
             {
-                while (!cmd.ThreadAbortRequested && Math.Abs(_shaker.CurrentTemperature - temperature) > 0.1)
+                while (!cmd.ThreadAbortRequested && Math.Abs(Shaker.CurrentTemperature - temperature) > 0.1)
                     Thread.Sleep(500);
             }
             return Finish(cmd, result);
@@ -138,7 +141,7 @@ namespace ZalnoTo.lanteTor
         {
             if (GetDevice.SimulationMode)
                 return CommonAsych(cmd);
-            return Finish(cmd, _shaker.StopTemperatureControl(cmd.RequestId));
+            return Finish(cmd, Shaker.StopTemperatureControl(cmd.RequestId));
         }
 
         public SiLAReturnValue OpenClamp(int requestId, string lockId)
@@ -157,7 +160,7 @@ namespace ZalnoTo.lanteTor
         {
             if (GetDevice.SimulationMode)
                 return CommonAsych(cmd);
-            return Finish(cmd, _shaker.SetElm(cmd.RequestId, (bool)cmd.Parameters[ParamLockElm]));
+            return Finish(cmd, Shaker.SetElm(cmd.RequestId, (bool)cmd.Parameters[ParamLockElm]));
         }
 
         #endregion shaker commands
