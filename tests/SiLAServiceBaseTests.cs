@@ -62,6 +62,50 @@ namespace ZalnoTo.Tests
         }
 
         [Fact]
+        public void ErrorEventAnsweredWithoutASelectedTaskPutsTheDeviceInErrorWithAStatusEvent()
+        {
+            Reset(_client, _events, 1, false);
+            _client.Initialize(2, null);
+            _events.WaitFor("ResponseEvent", 2);
+
+            Assert.Equal(Accepted, _client.Delay(3, null, "PT1S", false, "PT0.2S", new ContinuationTask().ToXml()).returnCode);
+            _events.WaitFor("ErrorEvent", 3);
+            ReceivedEvent status = _events.WaitFor("StatusEvent", 0);
+            Assert.Equal(ReturnCode.DeviceInError, status.ReturnValue.returnCode);
+            Assert.Contains("device device1 state inError", status.Data);
+            Assert.Equal(EState.inError, GetState(_client));
+        }
+
+        [Fact]
+        public void AbortEndsARunningDelayWithAnAbortedResponse()
+        {
+            Reset(_client, _events, 1, false);
+            _client.Initialize(2, null);
+            _events.WaitFor("ResponseEvent", 2);
+
+            Assert.Equal(Accepted, _client.Delay(3, null, "PT20S", false, "PT0S", "").returnCode);
+            Assert.Equal(Accepted, _client.Abort(4, null).returnCode);
+            Assert.Equal(ReturnCode.CommandAborted, _events.WaitFor("ResponseEvent", 3, 10).ReturnValue.returnCode);
+            Assert.Equal(Finished, _events.WaitFor("ResponseEvent", 4).ReturnValue.returnCode);
+            Assert.Equal(EState.idle, GetState(_client));
+        }
+
+        [Fact]
+        public void PauseHoldsTheDeviceUntilDoContinue()
+        {
+            Reset(_client, _events, 1, true);
+            _client.Initialize(2, null);
+            _events.WaitFor("ResponseEvent", 2);
+
+            Assert.Equal(Accepted, _client.Pause(3, null).returnCode);
+            _events.WaitFor("ResponseEvent", 3);
+            Assert.Equal(EState.paused, GetState(_client));
+            Assert.Equal(Accepted, _client.DoContinue(4, null).returnCode);
+            _events.WaitFor("ResponseEvent", 4);
+            Assert.NotEqual(EState.paused, GetState(_client));
+        }
+
+        [Fact]
         public void InvalidDelayParametersAreRefused()
         {
             Reset(_client, _events, 1, true);
