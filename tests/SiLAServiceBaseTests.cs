@@ -29,6 +29,16 @@ namespace ZalnoTo.Tests
             _events.Dispose();
         }
 
+        /// <summary>
+        /// Resets (request 1) and initializes (request 2) the device.
+        /// </summary>
+        private void InitializeDevice(bool simulationMode)
+        {
+            Reset(_client, _events, 1, simulationMode);
+            _client.Initialize(2, null);
+            _events.WaitFor("ResponseEvent", 2);
+        }
+
         [Fact]
         public void ResetThenInitializeLeadsFromStandbyToIdle()
         {
@@ -45,9 +55,7 @@ namespace ZalnoTo.Tests
         [Fact]
         public void DelayRequestedErrorArrivesAsErrorEventAndTheCommandThenCompletes()
         {
-            Reset(_client, _events, 1, false);
-            _client.Initialize(2, null);
-            _events.WaitFor("ResponseEvent", 2);
+            InitializeDevice(false);
 
             var task = new ContinuationTask();
             task.DefaultTask.TaskType = ContinuationTask.TaskTypeContinue;
@@ -64,9 +72,7 @@ namespace ZalnoTo.Tests
         [Fact]
         public void ErrorEventAnsweredWithoutASelectedTaskPutsTheDeviceInErrorWithAStatusEvent()
         {
-            Reset(_client, _events, 1, false);
-            _client.Initialize(2, null);
-            _events.WaitFor("ResponseEvent", 2);
+            InitializeDevice(false);
 
             Assert.Equal(Accepted, _client.Delay(3, null, "PT1S", false, "PT0.2S", new ContinuationTask().ToXml()).returnCode);
             _events.WaitFor("ErrorEvent", 3);
@@ -79,9 +85,7 @@ namespace ZalnoTo.Tests
         [Fact]
         public void AbortEndsARunningDelayWithAnAbortedResponse()
         {
-            Reset(_client, _events, 1, false);
-            _client.Initialize(2, null);
-            _events.WaitFor("ResponseEvent", 2);
+            InitializeDevice(false);
 
             Assert.Equal(Accepted, _client.Delay(3, null, "PT20S", false, "PT0S", "").returnCode);
             Assert.Equal(Accepted, _client.Abort(4, null).returnCode);
@@ -93,9 +97,7 @@ namespace ZalnoTo.Tests
         [Fact]
         public void PauseHoldsTheDeviceUntilDoContinue()
         {
-            Reset(_client, _events, 1, true);
-            _client.Initialize(2, null);
-            _events.WaitFor("ResponseEvent", 2);
+            InitializeDevice(true);
 
             Assert.Equal(Accepted, _client.Pause(3, null).returnCode);
             _events.WaitFor("ResponseEvent", 3);
