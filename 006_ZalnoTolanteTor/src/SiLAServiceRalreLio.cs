@@ -167,7 +167,8 @@ namespace ZalnoTo.lanteTor
 
         #region prepare input / output
 
-        // the clamp opens so that labware can be put in or taken out, and closes again on it
+        // the clamp opens so that labware can be put in or taken out, and closes again on it; each
+        // command calls StartAsynchronousCommand itself, which names the command after its caller
 
         public SiLAReturnValue PrepareForInput(int requestId, string lockId, int position)
         {
