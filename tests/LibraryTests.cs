@@ -25,6 +25,13 @@ namespace ZalnoTo.Tests
             Assert.Equal(ComPortError.NoError, port.ReadLine(ref line, true, 1000));
             Assert.Equal("4711", line);
 
+            // the LF of a CRLF whose CR came with the line before ends no line of its own
+            port.Clear();
+            port.EmpfangSim = "4712\r";
+            Assert.Equal(ComPortError.NoError, port.ReadLine(ref line, true, 1000));
+            port.EmpfangSim = "\n";
+            Assert.Equal(ComPortError.TimeoutError, port.ReadLine(ref line, true, 200));
+
             port.Clear();
             Assert.Equal(ComPortError.TimeoutError, port.Read_EZ('\n', 200));
             Assert.Equal(ComPortError.TimeoutError, port.LastErrorCode);
@@ -51,6 +58,11 @@ namespace ZalnoTo.Tests
             Assert.True(timer.BeendeTimer());
             Assert.True(timer.TimeoutOccured());
             Assert.True(timer.BeendeTimer());
+            Assert.False(timer.TimeoutOccured());
+
+            timer.StarteTimer(50, "before reset");
+            timer.Reset();
+            Thread.Sleep(300);
             Assert.False(timer.TimeoutOccured());
         }
 

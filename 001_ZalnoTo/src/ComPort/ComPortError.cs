@@ -352,7 +352,10 @@ public enum ComPortError
                                     Empfang.Contains(ZV) || Empfang.Contains('\n');
                 }
                 if (vorhanden)
+                {
                     Line = GetSubLine();            // wegen TrimStart
+                    vorhanden = Line.Length > 0;    // nur Zeilenende (LF eines CRLF) - weiterlesen
+                }
                 if (err != ComPortError.NoError || vorhanden)
                     break;
             }

@@ -83,7 +83,9 @@ namespace ZalnoTo.DeviceTimer
         }
         // Reset aller Timer
         public void Reset()
-        {   TimerList.Clear();
+        {   foreach (OneTimer Timer in TimerList)
+                Timer.timer.Dispose();
+            TimerList.Clear();
             _FirstTimeout = false;
             _AnyTimeout = false;
         }
