@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using System.ServiceModel;
 using Xunit;
 using ZalnoTo.lanteTor;
@@ -117,16 +120,23 @@ namespace ZalnoTo.Tests
         }
 
         [Fact]
-        public void LockedDeviceRefusesAnotherLockId()
+        public void LockedDeviceRefusesAnotherLockIdAndUnlockEndsTheLockTimeout()
         {
             Reset(_client, _events, 1, true);
-            Assert.Equal(Accepted, _client.LockDevice(2, "pms-lock", "", _events.Uri, "PMS").returnCode);
+            Assert.Equal(Accepted, _client.LockDevice(2, "pms-lock", "PT2S", _events.Uri, "PMS").returnCode);
             _events.WaitFor("ResponseEvent", 2);
+            Assert.Equal(Accepted, _client.LockDevice(3, "pms-lock", "PT2S", _events.Uri, "PMS").returnCode);
+            _events.WaitFor("ResponseEvent", 3);
 
-            Assert.Equal(ReturnCode.InvalidLockId, _client.Initialize(3, "other-lock").returnCode);
-            Assert.Equal(Accepted, _client.UnlockDevice(4, "pms-lock").returnCode);
-            _events.WaitFor("ResponseEvent", 4);
-            Assert.Equal(Accepted, _client.Initialize(5, "other-lock").returnCode);
+            Assert.Equal(ReturnCode.InvalidLockId, _client.Initialize(4, "other-lock").returnCode);
+            Assert.Equal(Accepted, _client.UnlockDevice(5, "pms-lock").returnCode);
+            _events.WaitFor("ResponseEvent", 5);
+            Assert.Equal(Accepted, _client.Initialize(6, "other-lock").returnCode);
+            _events.WaitFor("ResponseEvent", 6);
+
+            // neither lock's timeout resets the unlocked device
+            Thread.Sleep(3000);
+            Assert.Equal(EState.idle, GetState(_client));
         }
 
         [Fact]
@@ -150,6 +160,10 @@ namespace ZalnoTo.Tests
             Assert.Contains("<Int32>300</Int32>", _events.WaitFor("ResponseEvent", 3).Data);
 
             Assert.Equal(ReturnCode.InvalidCmdParam, _client.SetConfiguration(4, null, 0, null, "<ParameterSet><Parameter").returnCode);
+
+            const string noted = "<ParameterSet><Note>speed up</Note><Parameter parameterType=\"String\" name=\"Label\"><String>A &amp; B</String></Parameter></ParameterSet>";
+            Assert.Equal(Accepted, _client.SetConfiguration(5, null, 0, null, noted).returnCode);
+            Assert.Equal(Finished, _events.WaitFor("ResponseEvent", 5).ReturnValue.returnCode);
         }
 
         [Fact]
@@ -164,17 +178,27 @@ namespace ZalnoTo.Tests
         }
 
         [Fact]
-        public void CommandQueueRefusesACommandPastItsCapacity()
+        public void CommandQueueStartsWaitingCommandsInOrderAndRefusesOnePastItsCapacity()
         {
-            var service = new SiLAServiceGeneric(0, 2);
+            var service = new SiLAServiceGeneric(2, 2);
             service.Reset(1, null, "queue", _events.Uri, "PMS", "", false);
             _events.WaitFor("ResponseEvent", 1);
             service.Initialize(2, null);
             _events.WaitFor("ResponseEvent", 2);
+            var states = new List<EState>();
+            service.GetDevice.SiLAStateChangedEvent += (sender, e) => { lock (states) states.Add(e.NewState); };
 
-            Assert.Equal(Accepted, service.Delay(3, null, "PT2S", false, "PT0S", "").returnCode);
-            Assert.Equal(Accepted, service.Delay(4, null, "PT2S", false, "PT0S", "").returnCode);
-            Assert.Equal(ReturnCode.ErrorInCmdQueue, service.Delay(5, null, "PT2S", false, "PT0S", "").returnCode);
+            Assert.Equal(Accepted, service.Delay(3, null, "PT1S", false, "PT0S", "").returnCode);
+            Assert.Equal(Accepted, service.Delay(4, null, "PT3S", false, "PT0S", "").returnCode);
+            Assert.Equal(Accepted, service.Delay(5, null, "PT0.2S", false, "PT0S", "").returnCode);
+            Assert.Equal(Accepted, service.Delay(6, null, "PT0.2S", false, "PT0S", "").returnCode);
+            Assert.Equal(ReturnCode.ErrorInCmdQueue, service.Delay(7, null, "PT0.2S", false, "PT0S", "").returnCode);
+
+            Assert.True(_events.WaitFor("ResponseEvent", 5).Index < _events.WaitFor("ResponseEvent", 6).Index);
+            // the device stays busy until the last delay has ended
+            _events.WaitFor("ResponseEvent", 4);
+            lock (states)
+                Assert.DoesNotContain(EState.busy, states.Skip(states.IndexOf(EState.idle)));
         }
     }
 }

@@ -20,6 +20,7 @@ namespace ZalnoTo.Tests
     public class ReceivedEvent
     {
         public string Kind;
+        public int Index;
         public int RequestId;
         public SiLAReturnValue ReturnValue;
         public string Data;
@@ -41,7 +42,7 @@ namespace ZalnoTo.Tests
             var receiver = new EventReceiver();
             receiver.EventReceived += (kind, requestId, returnValue, data) =>
                 {
-                    lock (_events) _events.Add(new ReceivedEvent { Kind = kind, RequestId = requestId, ReturnValue = returnValue, Data = data });
+                    lock (_events) _events.Add(new ReceivedEvent { Kind = kind, Index = _events.Count, RequestId = requestId, ReturnValue = returnValue, Data = data });
                 };
             _host = receiver.Host(Uri);
         }

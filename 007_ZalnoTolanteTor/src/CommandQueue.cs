@@ -127,12 +127,12 @@ namespace ZalnoTo.lanteTor
         /// </summary>
         public int CommandsProcessing
         {
-            get { return _queue.Count(command => command.IsRunning); }
+            get { lock (_queue) return _queue.Count(command => command.IsRunning); }
         }
 
         public int CommandsQueued
         {
-            get { return _queue.Count - CommandsProcessing; }
+            get { lock (_queue) return _queue.Count - CommandsProcessing; }
         }
 
         public CommandQueue.Command GetFirst
@@ -160,7 +160,8 @@ namespace ZalnoTo.lanteTor
         /// </summary>
         public List<Command> GetCommands()
         {
-            return new List<Command>(_queue);
+            lock (_queue)
+                return new List<Command>(_queue);
         }
 
         public List<Command> GetRunningCommands()
@@ -208,14 +209,14 @@ namespace ZalnoTo.lanteTor
             // Example: with ParallelCommands 1 and CommandQueueLength 2, one running and two
             // waiting gives 1 >= 1 and 2 >= 2, so the next command throws; with only one waiting
             // it is accepted.
-            if (CommandsProcessing >= ParallelCommands && CommandsQueued >= CommandQueueLength)
-            {
-                throw new Exception("The command stack has reached its maximum capacity.");
-            }
-
             Monitor.Enter(_queue);
             try
             {
+                if (CommandsProcessing >= ParallelCommands && CommandsQueued >= CommandQueueLength)
+                {
+                    throw new Exception("The command stack has reached its maximum capacity.");
+                }
+
                 // IsRunning is cleared before the estimate, so the new entry counts as waiting and
                 // the estimate sees the slots as they were before it starts.
                 command.IsRunning = false;
@@ -247,9 +248,9 @@ namespace ZalnoTo.lanteTor
             }
 
             // The wait starts from the shortest estimate among running commands, taken as the
-            // first slot to free, and then adds every waiting command ahead of this one. Example:
-            // running 10 s and 4 s, one waiting 3 s ahead and an own estimate of 5 s give 4 + 3 +
-            // 5 = 12 s.
+            // first slot to free. A waiting command ahead already carries its own wait in its
+            // estimate, so the last one ahead gives the wait. Example: running 10 s and 4 s, one
+            // waiting 3 s ahead (estimate 4 + 3 = 7 s) and an own estimate of 5 s give 7 + 5 = 12 s.
             TimeSpan estimatedDurationPreCommands = new TimeSpan(0);
             var runningCommands = GetRunningCommands();
             foreach (Command runningCommand in runningCommands)
@@ -261,9 +262,9 @@ namespace ZalnoTo.lanteTor
                 }
             }
 
-            estimatedDurationPreCommands = GetQueuedCommands().
-                TakeWhile(cmd => cmd != command).
-                Aggregate(estimatedDurationPreCommands, (current, cmd) => current + cmd.EstimatedDuration);
+            Command lastQueuedAhead = GetQueuedCommands().TakeWhile(cmd => cmd != command).LastOrDefault();
+            if (lastQueuedAhead != null)
+                estimatedDurationPreCommands = lastQueuedAhead.EstimatedDuration;
             command.EstimatedDuration += estimatedDurationPreCommands;
         }
 
@@ -415,7 +416,7 @@ namespace ZalnoTo.lanteTor
                         running++;
                 }
 
-                for (int i = _queue.Count - 1; i >= 0 && running < ParallelCommands; i--)
+                for (int i = 0; i < _queue.Count && running < ParallelCommands; i++)
                 {
                     if (!_queue[i].IsRunning)
                     {

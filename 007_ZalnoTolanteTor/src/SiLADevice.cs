@@ -533,9 +533,10 @@ namespace ZalnoTo.lanteTor
 									}
 									command.ContinuationTask = continuationTask;
 								}
-								catch (Exception)
+								catch (Exception caught)
 								{
-									SetErrorState("error event timeout expired");
+									command.StopErrorHandlingTimeoutTimer();
+									SetErrorState(caught is TimeoutException ? "error event timeout expired" : "error event failed: " + caught.Message);
 									throw;
 								}
 
@@ -803,7 +804,7 @@ namespace ZalnoTo.lanteTor
 				{
 					cmd.Thread.Abort();
 					cmd.Thread.Join(1000);
-					if (cmd.Thread.ThreadState == ThreadState.Aborted)
+					if (!cmd.Thread.IsAlive)
 						DoCommandEvent(cmd.Name, CommandState.finished);
 					UpdateProcessingCounter(false);
 				}
@@ -814,6 +815,7 @@ namespace ZalnoTo.lanteTor
 		public void Dispose()
 		{
 			_disposing = true;
+			EQLog.LoggingFailed -= OnLoggingFailed;
 		}
 
 		public void AddCommand(int requestId, string commandName, string calledEndpoint, bool highPriority, TimeSpan estimatedDuration, string responseMessage, CommandQueue.Command.CommandProcessingRoutine processingRoutine, CommandQueue.ParameterList parameters)
@@ -899,7 +901,7 @@ namespace ZalnoTo.lanteTor
 				foreach (KeyValuePair<string, Parameter> kvp in this)
 				{
 					result.AppendLine(string.Format("    <Parameter parameterType=\"{0}\" name=\"{1}\">", kvp.Value.ParameterType, kvp.Key));
-					result.AppendLine(string.Format("      <{0}>{1}</{0}>", kvp.Value.ParameterType, kvp.Value.ParameterValueAsXmlString));
+					result.AppendLine(string.Format("      <{0}>{1}</{0}>", kvp.Value.ParameterType, System.Security.SecurityElement.Escape(kvp.Value.ParameterValueAsXmlString)));
 					result.AppendLine("    </Parameter>");
 				}
 				result.AppendLine("  </ParameterSet>");
@@ -950,6 +952,8 @@ namespace ZalnoTo.lanteTor
 						var parameter = new Parameter(parameterType, value);
 						Add(name, parameter);
 					}
+					else
+						xmlReader.Skip();
 				}
 			}
 		}

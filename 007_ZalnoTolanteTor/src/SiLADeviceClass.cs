@@ -160,25 +160,25 @@ namespace ZalnoTo.lanteTor
             /// <summary>
             /// gets or sets id
             /// </summary>
-            public static int Id { get; set; }
+            public int Id { get; set; }
 
             /// <summary>
             /// gets or sets name
             /// </summary>
-            public static string Name { get; set; }
+            public string Name { get; set; }
 
             /// <summary>
             /// gets or sets description
             /// </summary>
-            public static string Description { get; set; } 
+            public string Description { get; set; } 
             #endregion
 
-            #region static DeviceClass
+            #region DeviceClass
 
             /// <summary>
-            /// static constructor
+            /// constructor
             /// </summary>
-            static DeviceClass()
+            public DeviceClass()
             {
                 Id = 0;
                 Name = "";

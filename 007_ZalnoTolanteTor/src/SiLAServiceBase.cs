@@ -323,7 +323,9 @@ namespace ZalnoTo.lanteTor
 
             cmd.DurationProcessed = duration;
 
-            GetDevice.State = EState.idle;
+            // with other commands still running in parallel, the queue keeps the device busy
+            if (GetDevice.Commands.CommandsProcessing <= 1)
+                GetDevice.State = EState.idle;
 
             return duration;
         }
@@ -518,6 +520,7 @@ namespace ZalnoTo.lanteTor
             if (timeout > new TimeSpan(0))
             {
                 _lockTimeout = timeout;
+                StopLockTimeoutTimer();
                 _lockTimeoutTimer = new Timer(LockTimeoutCallback, null, _lockTimeout, new TimeSpan(-1));
             }
 
@@ -547,13 +550,22 @@ namespace ZalnoTo.lanteTor
                 ResetAsynch(new CommandQueue.Command{RequestId = 0, Name = "Reset", CalledEndpoint = calledEndpoint});
                 UnlockDeviceAsynch(new CommandQueue.Command{RequestId = 0, Name = "UnlockDevice", CalledEndpoint = calledEndpoint});
 
-                _lockTimeoutTimer.Dispose();
-                _lockTimeoutTimer = null;
+                StopLockTimeoutTimer();
             }
             finally
             {
                 Monitor.Exit(sd);
             }
+        }
+
+        /// <summary>
+        /// Disposes the lock timeout timer, if one runs, so it neither fires nor is re-armed.
+        /// </summary>
+        private void StopLockTimeoutTimer()
+        {
+            Timer timer = Interlocked.Exchange(ref _lockTimeoutTimer, null);
+            if (timer != null)
+                timer.Dispose();
         }
 
         public SiLAReturnValue Pause(int requestId, string lockId)
@@ -676,6 +688,7 @@ namespace ZalnoTo.lanteTor
                         // try to contact address
                         HttpWebRequest sprReq = (HttpWebRequest)WebRequest.Create(eventReceiverURI);
                         sprReq.ReadWriteTimeout = 3000;  // timeout in ms => 3 seconds
+                        sprReq.Timeout = 3000;
                         using (HttpWebResponse sprResp = (HttpWebResponse)sprReq.GetResponse())
                         {
                             var status = sprResp.StatusCode;
@@ -802,6 +815,7 @@ namespace ZalnoTo.lanteTor
 
             SiLADevice sd = GetDevice;
             sd.LockId = string.Empty;
+            StopLockTimeoutTimer();
             sd.State = EState.standby;
 
             return dur;
@@ -1169,11 +1183,19 @@ namespace ZalnoTo.lanteTor
 
             var startTime = DateTime.Now;
 
-            if (_lockTimeoutTimer != null)
+            Timer lockTimeoutTimer = _lockTimeoutTimer;
+            if (lockTimeoutTimer != null)
             {
                 if (!sd.IsLocked || sd.LockId == lockId)
                 {
-                    _lockTimeoutTimer.Change(_lockTimeout, new TimeSpan(-1));
+                    try
+                    {
+                        lockTimeoutTimer.Change(_lockTimeout, new TimeSpan(-1));
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        // stopped meanwhile by an unlock or by its own timeout
+                    }
                 }
             }
 
