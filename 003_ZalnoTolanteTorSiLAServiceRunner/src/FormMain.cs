@@ -246,7 +246,8 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
 
             // Get the name of the file to save.
             saveFileDialogConfig.InitialDirectory = Environment.CurrentDirectory;
-            saveFileDialogConfig.ShowDialog();
+            if (saveFileDialogConfig.ShowDialog() != DialogResult.OK)
+                return;
 
             string fileName = saveFileDialogConfig.FileName;
 
@@ -581,13 +582,15 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
                 // FileShare.None locks the file against other access while reading. If opening or
                 // Deserialize throws, the error is reported, false is returned, and
                 // _configurationItemList keeps its previous contents because the assignment never
-                // happens.
-                Stream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.None);
-                // Each unknown element or attribute raises one message, but deserialization
-                // continues with the remaining nodes.
-                serializer.UnknownNode += OnSerializerUnknownNode;
-                _configurationItemList = (List<ConfigurationItem>)serializer.Deserialize(stream);
-                stream.Close();
+                // happens; the file is closed either way.
+                using (Stream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    // Each unknown element or attribute raises one message, but deserialization
+                    // continues with the remaining nodes.
+                    serializer.UnknownNode += OnSerializerUnknownNode;
+                    _configurationItemList = (List<ConfigurationItem>)serializer.Deserialize(stream);
+                    stream.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -872,8 +875,9 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
                     if (args.CommandName == @"Reset")
                     {
                         Invoke(new MethodInvoker(() => txtDeviceId.Text = deviceId));
+                        var baseAddress = (string)Invoke(new Func<string>(() => edtBaseAddress.Text));
                         EQLog.Write(deviceId,
-                            string.Format(@"assigned to service	'{0}'", edtBaseAddress.Text),
+                            string.Format(@"assigned to service	'{0}'", baseAddress),
                             string.Format(@"type:	{0}", _availableServiceTypeList.Keys[0]),
                             string.Format(@"version:	{0}", _availableServiceTypeList[_availableServiceTypeList.Keys[0]].ServiceType.Assembly.GetName().Version),
                             string.Format(@"cmd queue length:	{0}", _commandQueueLength),
@@ -1040,9 +1044,10 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
             catch (AddressAccessDeniedException)
             {
                 // Without rights to listen on the HTTP address, the whole application exits after
-                // the message.
+                // the message, and no device is returned.
                 ShowMessageBox("The current user must have the right to run an http service on the port used. Alternatively the SiLA Service Runner application can be started as Administrator", @"SiLAServiceRunner Error");
                 Application.Exit();
+                return null;
             }
             catch (AddressAlreadyInUseException)
             {
