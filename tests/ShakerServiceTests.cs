@@ -116,6 +116,23 @@ namespace ZalnoTo.Tests
         }
 
         [Fact]
+        public void ManualModeEndsShakeAndAnElmErrorEndsOpenClampWithAnError()
+        {
+            _fixture.Initialize(_fixture.Shaker.PortName, 500);
+            try
+            {
+                _fixture.Shaker.ManualMode = true;
+                Assert.Equal(ReturnCode.CmdProcessingException, _fixture.Run(id => _fixture.Client.Shake(id, null, "PT1S")).ReturnValue.returnCode);
+                _fixture.Shaker.ElmError = true;
+                Assert.Equal(ReturnCode.CmdProcessingException, _fixture.Run(id => _fixture.Client.OpenClamp(id, null)).ReturnValue.returnCode);
+            }
+            finally
+            {
+                _fixture.Shaker.ManualMode = _fixture.Shaker.ElmError = false;
+            }
+        }
+
+        [Fact]
         public void UnparsableShakeDurationIsRefused()
         {
             _fixture.Initialize(_fixture.Shaker.PortName, 500);

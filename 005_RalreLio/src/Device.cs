@@ -327,6 +327,8 @@ namespace RalreLio
                 {
                     return returnValue;
                 }
+
+                IsTemperatureControlRunning = false;
             }
 
             if (ElmAvailable)
@@ -380,7 +382,7 @@ namespace RalreLio
             Log(methodName, requestId, string.Format("Target shake speed set to {0} rpm", TargetShakeSpeed));
 
             // Start shaking.
-            returnValue = ExecuteCommand(requestId, "shakeOnWithRuntime" + duration.TotalSeconds);
+            returnValue = ExecuteCommand(requestId, "shakeOnWithRuntime" + Math.Round(duration.TotalSeconds).ToString(CultureInfo.InvariantCulture));
             if (!returnValue.HasError)
             {
                 Log(methodName, requestId, string.Format("Started shaking for {0} s", duration.TotalSeconds));
@@ -406,7 +408,7 @@ namespace RalreLio
                 return SetError(methodName, requestId, DeviceReturnValue.Error.TemperatureOutOfRange);
             }
 
-            var returnValue = ExecuteCommand(requestId, "setTempTarget" + (int)(targetTemperature * 10));
+            var returnValue = ExecuteCommand(requestId, "setTempTarget" + (int)Math.Round(targetTemperature * 10));
             if (returnValue.HasError)
             {
                 return returnValue;
@@ -414,7 +416,7 @@ namespace RalreLio
 
             var executeDoubleQueryCommand = ExecuteDoubleQueryCommand(requestId, "getTempTarget");
             if (!executeDoubleQueryCommand.HasValue
-                || executeDoubleQueryCommand.GetValueOrDefault() != targetTemperature)
+                || executeDoubleQueryCommand.GetValueOrDefault() != Math.Round(targetTemperature, 1))
             {
                 return SetError(methodName, requestId, DeviceReturnValue.Error.SetTemperatureFailed);
             }
@@ -500,7 +502,10 @@ namespace RalreLio
 
         private double? ExecuteDoubleQueryCommand(int requestId, string command)
         {
-            _serialPort.Clear();
+            lock (LockPort)
+            {
+                _serialPort.Clear();
+            }
             string answer;
             var returnValue = SendCommand(requestId, command, out answer);
             if (returnValue.HasError)
@@ -564,6 +569,12 @@ namespace RalreLio
             var actualState = GetShakeState(requestId, 10000);
             while (actualState != targetState)
             {
+                // an unreadable state or the manual mode switch ends the wait with an error
+                if (actualState == null || actualState == ShakeState.ManualMode)
+                {
+                    return SetError("WaitForShakeState", requestId, DeviceReturnValue.Error.DeviceError);
+                }
+
                 Thread.Sleep(250);
                 actualState = GetShakeState(requestId, 10000);
             }
@@ -576,6 +587,12 @@ namespace RalreLio
             var actualState = GetElmState(requestId, 10000);
             while (actualState != targetState)
             {
+                // an unreadable state or the ELM's error state ends the wait with an error
+                if (actualState == null || actualState == ElmState.Error)
+                {
+                    return SetError("WaitForElmState", requestId, DeviceReturnValue.Error.DeviceError);
+                }
+
                 Thread.Sleep(250);
                 actualState = GetElmState(requestId, 10000);
             }
@@ -674,9 +691,9 @@ namespace RalreLio
         {
             if (errorCode != DeviceReturnValue.Error.NoError)
             {
-                string errorMessage = (errorCode & (DeviceReturnValue.Error.ComPortOpenError
-                                                    & DeviceReturnValue.Error.ComPortSendError
-                                                    & DeviceReturnValue.Error.ComPortReadError)) != 0
+                string errorMessage = (errorCode == DeviceReturnValue.Error.ComPortOpenError
+                                       || errorCode == DeviceReturnValue.Error.ComPortSendError
+                                       || errorCode == DeviceReturnValue.Error.ComPortReadError)
                                           ? string.Format("COM {0}: {1}", _serialPort.LastErrorCode,
                                                           _serialPort.LastErrorMessage)
                                           : DeviceReturnValue.GetErrorMessage(errorCode);

@@ -84,6 +84,8 @@ namespace RalreLio
                     return "No error.";
                 case Error.InitializationFailed:
                     return "Initialization error. The shaker failed to initialize.";
+                case Error.NotInitialized:
+                    return "The shaker is not initialized.";
                 case Error.UnknownCommand:
                     return "The command received was not recognized as a valid command.";
                 case Error.ParameterOutOfRange:

@@ -38,6 +38,12 @@ namespace ShakerSimulator
         [DllImport("libc")] private static extern IntPtr read(int fd, byte[] buffer, IntPtr count);
         [DllImport("libc")] private static extern IntPtr write(int fd, byte[] buffer, IntPtr count);
 
+        /// <summary>The manual mode switch: the shaker reports manual mode instead of its shake state.</summary>
+        public bool ManualMode { get; set; }
+
+        /// <summary>The ELM reports its error state.</summary>
+        public bool ElmError { get; set; }
+
         /// <summary>Path of the pty's serial side, to be used as PortName.</summary>
         public string PortName { get; private set; }
 
@@ -95,7 +101,7 @@ namespace ShakerSimulator
                     case "getShakeMinRpm": return Format(MinRpm);
                     case "getShakeMaxRpm": return Format(MaxRpm);
                     case "getShakeTargetSpeed": return Format(_targetSpeed);
-                    case "getShakeState": return IsShaking ? "0" : "3";
+                    case "getShakeState": return ManualMode ? "4" : IsShaking ? "0" : "3";
                     case "shakeOff":
                     case "shakeGoHome":
                         _shakeEnd = DateTime.MinValue;
@@ -113,7 +119,7 @@ namespace ShakerSimulator
                         _rampStartTemp = CurrentTemperature;
                         _tempOn = false;
                         return "ok";
-                    case "getElmState": return _elmLocked ? "1" : "3";
+                    case "getElmState": return ElmError ? "9" : _elmLocked ? "1" : "3";
                     case "setElmLockPos":
                     case "setElmUnlockPos":
                         _elmLocked = command == "setElmLockPos";
