@@ -152,6 +152,8 @@ namespace ZalnoTo.SiLA {
                 int car = response.IndexOf(">", pos);
                 if (car > -1)
                 {
+                    if (response[car - 1] == '/')
+                        car--;              // keep the slash of a self-closing <AnyData ... />
                     pos += ("<AnyData").Length;
                     response = response.Remove(pos, car - pos);
                 }

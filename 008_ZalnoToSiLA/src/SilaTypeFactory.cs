@@ -169,7 +169,7 @@ namespace ZalnoTo.SiLA
                     sErr = string.Format("Incompatibel type. Detailed: {0}", invop_.Message);
                     return null;
                 }
-                if (o != null && o.GetType().IsAssignableFrom(type))
+                if (o != null && type.IsAssignableFrom(o.GetType()))
                     return o;
 
                 sErr = "incompatibel type";
