@@ -50,34 +50,37 @@ namespace ZalnoTo.lanteTor {
                 }
             }
 
-            using (MailMessage msg = new MailMessage()) {
+            try {
+                using (MailMessage msg = new MailMessage()) {
 
-                foreach (var receiverAddress in receiverAddresses) {
+                    foreach (var receiverAddress in receiverAddresses) {
+                        try {
+                            msg.To.Add(receiverAddress);
+                        } catch (Exception exc) { return String.Format("Invalid receiver address \"{0}\": {1}", receiverAddress, exc.Message); }
+                    }
                     try {
-                        msg.To.Add(receiverAddress);
-                    } catch (Exception exc) { return String.Format("Invalid receiver address \"{0}\": {1}", receiverAddress, exc.Message); }
+                        msg.From = new MailAddress(senderAddress);
+                    } catch (Exception exc) { return String.Format("Invalid sender address \"{0}\": {1}", senderAddress, exc.Message); }
+
+                    msg.Subject = subject;
+                    msg.Body = mailBody;
+                    if (stat_fn != String.Empty) { msg.Attachments.Add(new Attachment(attachment)); }
+                    using (SmtpClient smtpServer = new SmtpClient(smtpHost)) {
+                        try {
+                            smtpServer.Send(msg);
+                        } catch (SmtpException exc) {
+                            string _msg = exc.Message;
+                            if (exc.InnerException != null) { _msg = _msg + " -> " + exc.InnerException.Message; }
+                            return _msg;
+                        }
+                    }
                 }
-                try {
-                    msg.From = new MailAddress(senderAddress);
-                } catch (Exception exc) { return String.Format("Invalid sender address \"{0}\": {1}", senderAddress, exc.Message); }
-
-                msg.Subject = subject;
-                msg.Body = mailBody;
-                if (stat_fn != String.Empty) { msg.Attachments.Add(new Attachment(attachment)); }
-                SmtpClient smtpServer = new SmtpClient(smtpHost);
-                try {
-                    smtpServer.Send(msg);
-                } catch (SmtpException exc) {
-                    string _msg = exc.Message;
-                    if (exc.InnerException != null) { _msg = _msg + " -> " + exc.InnerException.Message; }
-                    return _msg;
-                }
-            }
-
-
-            if (!String.IsNullOrEmpty(attachment)) {
-                if (compressAttachment) {
-                    File.Delete(attachment);
+            } finally {
+                // the compressed copy is deleted whether the mail went out or not
+                if (!String.IsNullOrEmpty(attachment)) {
+                    if (compressAttachment) {
+                        File.Delete(attachment);
+                    }
                 }
             }
 
