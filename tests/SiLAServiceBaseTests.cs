@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.ServiceModel;
+using System.Threading;
 using Xunit;
 using ZalnoTo.lanteTor;
 using ZalnoTo.SiLA;
