@@ -24,7 +24,7 @@ namespace ZalnoTo.Tests
 
         /// <summary>The runner's build output, beside which it writes its Logs folder.</summary>
         public static readonly string RunnerDirectory = Path.GetFullPath(Path.Combine(BaseDirectory, "..", "..", "..", "..",
-            "003_ZalnoTolanteTorSiLAServiceRunner", "bin", new DirectoryInfo(BaseDirectory).Parent.Name, "net48"));
+            "ZalnoTo.lanteTor.SiLAServiceRunner", "bin", new DirectoryInfo(BaseDirectory).Parent.Name, "net48"));
 
         private readonly Process _process;
 

@@ -3,7 +3,7 @@
  * it stands for a licence server that refuses every request. Initialising, checking, checking out
  * and in, and every status query answer an error, and the last error message says that the
  * licence was refused. No key, setting or date changes that. Built into libEQFlexDll.so by
- * 002_EQFlex/EQFlex.csproj.
+ * EQFlex/EQFlex.csproj.
  */
 #include <stdio.h>
 
