@@ -240,13 +240,10 @@ namespace RalreLio
                 Log(methodName, requestId, string.Format("Read firmware version: {0} ", FirmwareVersion));
 
                 // Check shaking feature.
-                var executeDoubleQueryCommand = ExecuteDoubleQueryCommand(requestId, "getShakeActualSpeed");
-                if (executeDoubleQueryCommand != null)
+                if (ExecuteDoubleQueryCommand(requestId, "getShakeActualSpeed") != null)
                 {
-                    var doubleQueryCommand = ExecuteDoubleQueryCommand(requestId, "getShakeMinRpm");
-                    MinimumShakeSpeed = doubleQueryCommand != null ? doubleQueryCommand.GetValueOrDefault() : 0d;
-                    var queryCommand = ExecuteDoubleQueryCommand(requestId, "getShakeMaxRpm");
-                    MaximumShakeSpeed = queryCommand != null ? queryCommand.GetValueOrDefault() : 0d;
+                    MinimumShakeSpeed = ExecuteDoubleQueryCommand(requestId, "getShakeMinRpm") ?? 0d;
+                    MaximumShakeSpeed = ExecuteDoubleQueryCommand(requestId, "getShakeMaxRpm") ?? 0d;
                     ShakingAvailable = true;
                     Log(
                         methodName,
@@ -255,13 +252,10 @@ namespace RalreLio
                 }
 
                 // Check temperature control feature.
-                var queryCommand1 = ExecuteDoubleQueryCommand(requestId, "getTempActual");
-                if (queryCommand1 != null)
+                if (ExecuteDoubleQueryCommand(requestId, "getTempActual") != null)
                 {
-                    var doubleQueryCommand = ExecuteDoubleQueryCommand(requestId, "getTempMin");
-                    MinimumTemperature = doubleQueryCommand != null ? doubleQueryCommand.GetValueOrDefault() : 0d;
-                    var command = ExecuteDoubleQueryCommand(requestId, "getTempMax");
-                    MaximumTemperature = command != null ? command.GetValueOrDefault() : 0d;
+                    MinimumTemperature = ExecuteDoubleQueryCommand(requestId, "getTempMin") ?? 0d;
+                    MaximumTemperature = ExecuteDoubleQueryCommand(requestId, "getTempMax") ?? 0d;
                     TemperatureControlAvailable = true;
                     Log(
                         methodName,
@@ -373,8 +367,8 @@ namespace RalreLio
                 return returnValue;
             }
 
-            var executeDoubleQueryCommand = ExecuteDoubleQueryCommand(requestId, "getShakeTargetSpeed");
-            if (!executeDoubleQueryCommand.HasValue || TargetShakeSpeed != (int)executeDoubleQueryCommand.Value)
+            var readTargetShakeSpeed = ExecuteDoubleQueryCommand(requestId, "getShakeTargetSpeed");
+            if (!readTargetShakeSpeed.HasValue || TargetShakeSpeed != (int)readTargetShakeSpeed.Value)
             {
                 return SetError(methodName, requestId, DeviceReturnValue.Error.SetShakeSpeedFailed);
             }
@@ -414,9 +408,9 @@ namespace RalreLio
                 return returnValue;
             }
 
-            var executeDoubleQueryCommand = ExecuteDoubleQueryCommand(requestId, "getTempTarget");
-            if (!executeDoubleQueryCommand.HasValue
-                || executeDoubleQueryCommand.GetValueOrDefault() != Math.Round(targetTemperature, 1))
+            var readTargetTemperature = ExecuteDoubleQueryCommand(requestId, "getTempTarget");
+            if (!readTargetTemperature.HasValue
+                || readTargetTemperature.Value != Math.Round(targetTemperature, 1))
             {
                 return SetError(methodName, requestId, DeviceReturnValue.Error.SetTemperatureFailed);
             }
@@ -645,7 +639,7 @@ namespace RalreLio
                     }
 
                     answer = _serialPort.Empfang;
-                    if (answer[answer.Length - 2] != 0x0D || answer[answer.Length - 1] != 0x0A)
+                    if (answer[answer.Length - 2] != SerPort.WR || answer[answer.Length - 1] != SerPort.ZV)
                     {
                         return SetError("SendCommand", requestId, DeviceReturnValue.Error.IncompleteAnswer);
                     }

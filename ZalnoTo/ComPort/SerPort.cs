@@ -11,7 +11,7 @@ using System.Windows.Forms;
 namespace ZalnoTo.ComPort
 {
     //=== SerPort ===================================================
-public enum ComPortError
+    public enum ComPortError
     {
         NoError,
         TimeoutError,
@@ -336,20 +336,17 @@ public enum ComPortError
         {
             ComPortError err = ComPortError.NoError;
             bool vorhanden = false;
-            char wr = WR;
-            char[] tr = { '\r', '\n' };
+            char[] tr = { WR, ZV };
             if (timeout > 0)
                 StarteTimer(timeout);
             while (true)
             {
-                vorhanden = Empfang.Contains(WRZV) || Empfang.Contains(wr) || Empfang.Contains('\r') ||
-                            Empfang.Contains(ZV) || Empfang.Contains('\n');
+                vorhanden = Empfang.Contains(WR) || Empfang.Contains(ZV);
                 if (!vorhanden)
                 {
                     err = Read(0, false);
                     if (err == ComPortError.NoError)
-                        vorhanden = Empfang.Contains(WRZV) || Empfang.Contains(wr) || Empfang.Contains('\r') ||
-                                    Empfang.Contains(ZV) || Empfang.Contains('\n');
+                        vorhanden = Empfang.Contains(WR) || Empfang.Contains(ZV);
                 }
                 if (vorhanden)
                 {
@@ -418,8 +415,7 @@ public enum ComPortError
             if (IsOpen)
             {
                 string sufx = "";
-                Options.AppendType atyp = Options.AppendToSend;
-                switch (atyp)
+                switch (Options.AppendToSend)
                 {
                     case Options.AppendType.AppendCR: sufx = ("" + WR); break;
                     case Options.AppendType.AppendLF: sufx = ("" + ZV); break;
@@ -428,8 +424,7 @@ public enum ComPortError
                     case Options.AppendType.AppendETX: sufx = (""+ETX); break;
                 }
                 string prfx = "";
-                Options.PrefixType ptyp = Options.PrefixToSend;
-                if (ptyp == Options.PrefixType.PrefixSTX) prfx = ("" + STX);
+                if (Options.PrefixToSend == Options.PrefixType.PrefixSTX) prfx = ("" + STX);
                 
                 string data2 = prfx + data + sufx;
                 if (data2 != "")
