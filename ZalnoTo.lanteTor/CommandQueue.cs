@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using ZalnoTo.lanteTor;
 
 namespace ZalnoTo.lanteTor
 {
@@ -433,8 +432,7 @@ namespace ZalnoTo.lanteTor
                     _silaDevice.State != EState.resetting &&
                     _silaDevice.Initialized)
                 {
-                    var estate = running > 0 ? EState.busy : EState.idle;
-                    _silaDevice.State = estate;
+                    _silaDevice.State = running > 0 ? EState.busy : EState.idle;
                 }
             }
             finally

@@ -491,7 +491,7 @@ namespace ZalnoTo.lanteTor
 						catch (ApplicationException aex)
 						{
 							var response = new SiLAReturnValue(ReturnCode.InternalError, DeviceIdentification.SiLADeviceClass, command.Name + " failed. Details: " + aex.Message, DateTime.Now - command.StartTime);
-							var rvres = eventReceiver.Channel.ResponseEvent(command.RequestId, response, command.ResponseData);
+							eventReceiver.Channel.ResponseEvent(command.RequestId, response, command.ResponseData);
 							break;
 						}
 					}
@@ -779,12 +779,12 @@ namespace ZalnoTo.lanteTor
 		public string ToXml()
 		{
 			string result = "";
-			result += string.Format("<DeviceClass>{0}</DeviceClass>{1}", DeviceIdentification.SiLADeviceClass, "");
-			result += string.Format("<DeviceId>{0}</DeviceId>{1}", DeviceId, "");
-			result += string.Format("<LockId>{0}</LockId>{1}", LockId, "");
-			result += string.Format("<PMSID>{0}</PMSID>{1}", _pmsId, "");
-			result += string.Format("<State>{0}</State>{1}", State, "");
-			result += string.Format("<User>{0}</User>{1}", _user, "");
+			result += string.Format("<DeviceClass>{0}</DeviceClass>", DeviceIdentification.SiLADeviceClass);
+			result += string.Format("<DeviceId>{0}</DeviceId>", DeviceId);
+			result += string.Format("<LockId>{0}</LockId>", LockId);
+			result += string.Format("<PMSID>{0}</PMSID>", _pmsId);
+			result += string.Format("<State>{0}</State>", State);
+			result += string.Format("<User>{0}</User>", _user);
 			return result;
 		}
 

@@ -332,15 +332,13 @@ namespace ZalnoTo.lanteTor
 
         public SiLAReturnValue DoContinue(int requestId, string lockId)
         {
-            int requestId1 = requestId;
-            string lockId1 = lockId;
             bool isHighPriority = true;
             TimeSpan duration = new TimeSpan(0, 0, 0, 2);
             List<EState> allowedStates = new List<EState>();
             allowedStates.Add(EState.paused);
             allowedStates.Add(EState.busy);
             allowedStates.Add(EState.initializing);
-            return StartAsynchronousCommand(requestId1, lockId1, isHighPriority, duration, allowedStates,
+            return StartAsynchronousCommand(requestId, lockId, isHighPriority, duration, allowedStates,
                 DoContinueAsynch, null);
         }
 
@@ -386,15 +384,13 @@ namespace ZalnoTo.lanteTor
 
             deviceDescription = sd.DeviceIdentification;
 
-            SiLAReturnValue erg = CreateSiLAAnswer(
+            return CreateSiLAAnswer(
                 GetCurrentMethodName(0),
                 requestId,
                 ReturnCode.Success,
                 sd.DeviceIdentification.SiLADeviceClass,
                 ReturnCode.SuccessMsg,
                 new TimeSpan(0, 0, 1));
-
-            return erg;
         }
 
         public SiLAReturnValue GetStatus(int requestId, out string deviceId, out EState state,
@@ -431,26 +427,22 @@ namespace ZalnoTo.lanteTor
                 currentTime = DateTime.Now;
             }
 
-            SiLAReturnValue erg = CreateSiLAAnswer(
+            return CreateSiLAAnswer(
                 GetCurrentMethodName(0),
                 requestId,
                 ReturnCode.Success,
                 sd.DeviceIdentification.SiLADeviceClass,
                 ReturnCode.SuccessMsg,
                 new TimeSpan(0, 0, 1));
-
-            return erg;
         }
 
         public virtual SiLAReturnValue Initialize(int requestId, string lockId)
         {
-            int requestId1 = requestId;
-            string lockId1 = lockId;
             bool isHighPriority = false;
             TimeSpan duration = GetDurationForInitialize();
             List<EState> allowedStates = new List<EState>();
             allowedStates.Add(EState.standby);
-            return StartAsynchronousCommand(requestId1, lockId1, isHighPriority, duration, allowedStates,
+            return StartAsynchronousCommand(requestId, lockId, isHighPriority, duration, allowedStates,
                 InitializeAsynch, null);
         }
 
@@ -490,8 +482,6 @@ namespace ZalnoTo.lanteTor
                     new TimeSpan(0));
             }
 
-            int requestId1 = requestId;
-            string lockId1 = lockId;
             bool isHighPriority = false;
             TimeSpan duration = new TimeSpan(0, 0, 0, 2);
             List<EState> allowedStates = new List<EState>();
@@ -504,7 +494,7 @@ namespace ZalnoTo.lanteTor
             parameters.Add(ParamEventReceiver, eventReceiverURI);
             parameters.Add(ParamPMSId, PMSId);
 
-            return StartAsynchronousCommand(requestId1, lockId1, isHighPriority, duration, allowedStates,
+            return StartAsynchronousCommand(requestId, lockId, isHighPriority, duration, allowedStates,
                 LockDeviceAsynch, parameters);
         }
 
@@ -570,15 +560,13 @@ namespace ZalnoTo.lanteTor
 
         public SiLAReturnValue Pause(int requestId, string lockId)
         {
-            int requestId1 = requestId;
-            string lockId1 = lockId;
             bool isHighPriority = true;
             TimeSpan duration = GetDurationForPause();
             List<EState> allowedStates = new List<EState>();
             allowedStates.Add(EState.idle);
             allowedStates.Add(EState.busy);
             allowedStates.Add(EState.initializing);
-            return StartAsynchronousCommand(requestId1, lockId1, isHighPriority, duration, allowedStates,
+            return StartAsynchronousCommand(requestId, lockId, isHighPriority, duration, allowedStates,
                 PauseAsynch, null);
         }
 
@@ -758,8 +746,6 @@ namespace ZalnoTo.lanteTor
                 sd.SimulationMode = simulationMode;
             }
 
-            int requestId1 = requestId;
-            string lockId1 = lockId;
             bool isHighPriority = true;
             TimeSpan duration = GetDurationForReset();
             List<EState> allowedStates = new List<EState>();
@@ -781,7 +767,7 @@ namespace ZalnoTo.lanteTor
                                      {ParamSimulationMode, simulationMode}
                                  };
 
-            return StartAsynchronousCommand(requestId1, lockId1, isHighPriority, duration, allowedStates,
+            return StartAsynchronousCommand(requestId, lockId, isHighPriority, duration, allowedStates,
                 ResetAsynch, parameters);
         }
 
@@ -798,14 +784,12 @@ namespace ZalnoTo.lanteTor
 
         public virtual SiLAReturnValue UnlockDevice(int requestId, string lockId)
         {
-            int requestId1 = requestId;
-            string lockId1 = lockId;
             bool isHighPriority = false;
             TimeSpan duration = new TimeSpan(0, 0, 0, 2);
             List<EState> allowedStates = new List<EState>();
             allowedStates.Add(EState.standby);
             allowedStates.Add(EState.errorHandling);
-            return StartAsynchronousCommand(requestId1, lockId1, isHighPriority, duration, allowedStates,
+            return StartAsynchronousCommand(requestId, lockId, isHighPriority, duration, allowedStates,
                 UnlockDeviceAsynch, null);
         }
 
@@ -827,13 +811,11 @@ namespace ZalnoTo.lanteTor
 
         public SiLAReturnValue GetConfiguration(int requestId, string lockId, int configLevel, string password)
         {
-            int requestId1 = requestId;
-            string lockId1 = lockId;
             bool isHighPriority = false;
             TimeSpan duration = new TimeSpan(0, 0, 2);
             List<EState> allowedStates = new List<EState>();
             allowedStates.Add(EState.standby);
-            return StartAsynchronousCommand(requestId1, lockId1, isHighPriority, duration, allowedStates,
+            return StartAsynchronousCommand(requestId, lockId, isHighPriority, duration, allowedStates,
                 GetConfigurationAsynch, null);
         }
 
@@ -867,8 +849,6 @@ namespace ZalnoTo.lanteTor
                     new TimeSpan(0));
             }
 
-            int requestId1 = requestId;
-            string lockId1 = lockId;
             bool isHighPriority = true;
             TimeSpan duration = new TimeSpan(0, 0, 2);
             List<EState> allowedStates = new List<EState>();
@@ -877,7 +857,7 @@ namespace ZalnoTo.lanteTor
             var parameters = new CommandQueue.ParameterList();
             parameters.Add(ParamParameters, configSet);
 
-            return StartAsynchronousCommand(requestId1, lockId1, isHighPriority, duration, allowedStates,
+            return StartAsynchronousCommand(requestId, lockId, isHighPriority, duration, allowedStates,
                 SetConfigurationAsynch, parameters);
         }
 
@@ -934,13 +914,11 @@ namespace ZalnoTo.lanteTor
 
         public SiLAReturnValue GetParameters(int requestId, string lockId)
         {
-            int requestId1 = requestId;
-            string lockId1 = lockId;
             bool isHighPriority = false;
             TimeSpan duration = new TimeSpan(0, 0, 3);
             List<EState> allowedStates = new List<EState>();
             allowedStates.Add(EState.idle);
-            return StartAsynchronousCommand(requestId1, lockId1, isHighPriority, duration, allowedStates,
+            return StartAsynchronousCommand(requestId, lockId, isHighPriority, duration, allowedStates,
                 GetParametersAsynch, null);
         }
 
@@ -969,8 +947,6 @@ namespace ZalnoTo.lanteTor
                     new TimeSpan(0));
             }
 
-            int requestId1 = requestId;
-            string lockId1 = lockId;
             bool isHighPriority = false;
             TimeSpan duration = new TimeSpan(0, 0, 3);
             List<EState> allowedStates = new List<EState>();
@@ -979,7 +955,7 @@ namespace ZalnoTo.lanteTor
             var parameters = new CommandQueue.ParameterList();
             parameters.Add(ParamParameters, paramSet);
 
-            return StartAsynchronousCommand(requestId1, lockId1, isHighPriority, duration, allowedStates,
+            return StartAsynchronousCommand(requestId, lockId, isHighPriority, duration, allowedStates,
                 SetParametersAsynch, parameters);
         }
 
@@ -1058,13 +1034,11 @@ namespace ZalnoTo.lanteTor
                 message,
                 duration));
 
-            SiLAReturnValue sav = new SiLAReturnValue(
+            return new SiLAReturnValue(
                 returnCode,
                 deviceClass,
                 message,
                 duration);
-
-            return sav;
         }
 
         protected void SetError(
@@ -1120,7 +1094,7 @@ namespace ZalnoTo.lanteTor
             }
             else
             {
-                parms.Append($"<none>");
+                parms.Append("<none>");
             }
 
             var message =
