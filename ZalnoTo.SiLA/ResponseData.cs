@@ -149,13 +149,13 @@ namespace ZalnoTo.SiLA {
             int pos = response.IndexOf("<AnyData");
             if (pos > -1)
             {
-                int car = response.IndexOf(">", pos);
-                if (car > -1)
+                int tagEnd = response.IndexOf(">", pos);
+                if (tagEnd > -1)
                 {
-                    if (response[car - 1] == '/')
-                        car--;              // keep the slash of a self-closing <AnyData ... />
+                    if (response[tagEnd - 1] == '/')
+                        tagEnd--;           // keep the slash of a self-closing <AnyData ... />
                     pos += ("<AnyData").Length;
-                    response = response.Remove(pos, car - pos);
+                    response = response.Remove(pos, tagEnd - pos);
                 }
             }
 

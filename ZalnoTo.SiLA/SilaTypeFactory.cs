@@ -2,9 +2,6 @@ using System;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
-using ZalnoTo.SiLA;
-using ZalnoTo.SiLA.InterfaceVersion1_3;
-using StatusEvent = ZalnoTo.SiLA.InterfaceVersion1_2.StatusEvent;
 
 namespace ZalnoTo.SiLA
 {
@@ -48,7 +45,7 @@ namespace ZalnoTo.SiLA
                 // case supported type
                 case "statuseventdescription":
                     if (version == "1.2")
-                        return CreateObject(typeof (StatusEvent), out sErr);
+                        return CreateObject(typeof(InterfaceVersion1_2.StatusEvent), out sErr);
                     else if (version == "1.3")
                         return CreateObject(typeof(InterfaceVersion1_3.StatusEvent), out sErr);
                     else
@@ -84,7 +81,7 @@ namespace ZalnoTo.SiLA
                 // case supported type
                 case "statuseventdescription":
                     if (version == "1.2")
-                        return DeSerializeObject(typeof(StatusEvent), sXml, out sErr);
+                        return DeSerializeObject(typeof(InterfaceVersion1_2.StatusEvent), sXml, out sErr);
                     if (version == "1.3")
                         return DeSerializeObject(typeof(InterfaceVersion1_3.StatusEvent), sXml, out sErr);
                     sErr = string.Format("Unknown version '{0}' of type '{1}'.", version, typeName);
@@ -141,8 +138,7 @@ namespace ZalnoTo.SiLA
         {
             sErr = "";
 
-            object o = Activator.CreateInstance(type);
-            return o;
+            return Activator.CreateInstance(type);
         }
 
         /// <summary>
@@ -164,9 +160,9 @@ namespace ZalnoTo.SiLA
                 {
                     o = xt.Deserialize(reader);
                 }
-                catch (InvalidOperationException invop_)
+                catch (InvalidOperationException ex)
                 {
-                    sErr = string.Format("Incompatibel type. Detailed: {0}", invop_.Message);
+                    sErr = string.Format("Incompatibel type. Detailed: {0}", ex.Message);
                     return null;
                 }
                 if (o != null && type.IsAssignableFrom(o.GetType()))

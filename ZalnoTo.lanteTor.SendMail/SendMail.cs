@@ -25,10 +25,10 @@ namespace ZalnoTo.lanteTor {
             if (String.IsNullOrEmpty(senderAddress)) { return "The parameter 'senderAddress' must not be null or empty."; }
             if (String.IsNullOrEmpty(subject)) { return "The parameter 'subject' must not be null or empty."; }
 
-            var stat_fn = String.Empty;
+            var attachmentFileName = String.Empty;
             if (!String.IsNullOrEmpty(attachment)) {
                 if (!File.Exists(attachment)) { return String.Format("The file \"{0}\" specified by the parameter 'attachment' does not exist.", attachment); }
-                stat_fn = attachment;
+                attachmentFileName = attachment;
                 if (compressAttachment) {
                     try {
                         // Get the stream of the source file.
@@ -64,7 +64,7 @@ namespace ZalnoTo.lanteTor {
 
                     msg.Subject = subject;
                     msg.Body = mailBody;
-                    if (stat_fn != String.Empty) { msg.Attachments.Add(new Attachment(attachment)); }
+                    if (attachmentFileName != String.Empty) { msg.Attachments.Add(new Attachment(attachment)); }
                     using (SmtpClient smtpServer = new SmtpClient(smtpHost)) {
                         try {
                             smtpServer.Send(msg);
