@@ -377,8 +377,7 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
         {
             // The ?? guard covers GetDirectoryName returning null for a root path; in that case
             // the result is the relative path "Logs".
-            string logpath = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath) ?? string.Empty, @"Logs");
-            return logpath;
+            return Path.Combine(Path.GetDirectoryName(Application.ExecutablePath) ?? string.Empty, @"Logs");
         }
 
         internal static string SelectLogFile()
@@ -835,13 +834,10 @@ namespace ZalnoTo.lanteTor.SiLAServiceRunner
 
         private void OnDeviceStateChangedEvent(object sender, SiLADevice.SiLAStateChangedEventArgs args)
         {
-            // The update runs on the form's thread whichever thread raises the event. Both
-            // branches of the conditional yield the state's enum name.
+            // The update runs on the form's thread whichever thread raises the event.
             Invoke(new MethodInvoker(() =>
                                          {
-                                             lblDeviceState.Text = args.NewState == EState.busy
-                                                                       ? EState.busy.ToString()
-                                                                       : args.NewState.ToString();
+                                             lblDeviceState.Text = args.NewState.ToString();
                                          }));
         }
 
